@@ -24,7 +24,7 @@ namespace CaldaTix
             }
         }
 
-        public static SMenuItem CreateNew(string Text, ExecuteEventHandler ExecuteMethod, Boolean Disabled)
+        public static SMenuItem CreateNew(string Text, ExecuteEventHandler ExecuteMethod = null, Boolean Disabled = false)
         {
             SMenuItem NewMenuItem = new SMenuItem();
 

@@ -239,7 +239,7 @@ namespace CaldaTix
 
         static void DrawCursor(SpriteBatch mySpriteBatch)
         {
-            if (Globals.Menu.CurrentMenu != EMenu.NoMenu)
+            if (Globals.Menu.CurrentMenu != ECurrentMenu.None)
             {
                 return;
             }
@@ -999,7 +999,7 @@ namespace CaldaTix
                 }
 
                 // Game finished:
-                if (gameFinished && Globals.Menu.CurrentMenu == EMenu.NoMenu)
+                if (gameFinished && Globals.Menu.CurrentMenu == ECurrentMenu.None)
                 {
                     Globals.Menu.LoadCongratulationsMenu();
                 }
@@ -1141,7 +1141,7 @@ namespace CaldaTix
 
         public static void Update()
         {
-            if (Globals.Menu.CurrentMenu != EMenu.NoMenu)
+            if (Globals.Menu.CurrentMenu != ECurrentMenu.None)
             {
                 return;
             }
