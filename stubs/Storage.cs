@@ -14,7 +14,7 @@ namespace Microsoft.Xna.Framework.Storage
 
         public StorageContainer OpenContainer(string name)
         {
-            return new StorageContainer(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), name));
+            return new StorageContainer(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), name));
         }
     }
 
