@@ -32,7 +32,7 @@ namespace CaldaTix
 
         public static void ResetAnimation()
         {
-
+            AnimationAngle = 0;
         }
 
         public static void UpdateAnimation()
