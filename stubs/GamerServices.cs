@@ -32,14 +32,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public static IAsyncResult BeginShowStorageDeviceSelector(int sizeInBytes, int directoryCount, AsyncCallback callback, object state)
         {
-            IAsyncResult result = Task.FromResult(new StorageDevice());
-
-            if (callback != null)
-            {
-                callback(result);
-            }
-
-            return result;
+            return Task.FromResult(new StorageDevice());
         }
 
         public static StorageDevice EndShowStorageDeviceSelector(IAsyncResult result)
