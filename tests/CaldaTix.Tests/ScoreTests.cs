@@ -1,7 +1,5 @@
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace CaldaTix.Tests
 {
     public class ScoreTests

@@ -7,6 +7,7 @@ using Microsoft.Xna.Framework;
 using Xunit;
 using Xunit.Abstractions;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 [assembly: TestCollectionOrderer("CaldaTix.Tests.StartTestsFirst", "CaldaTix.Tests")]
 
 namespace CaldaTix.Tests
