@@ -1219,7 +1219,7 @@ namespace CaldaTix
             MenuItems.Clear();
 
             PanelBlockHeight = 10 + 4;
-            PanelWidth = 17 * 40 + 19 * 40;
+            PanelWidth = 17 * 40 + 9 * 40;
         }
 
         public void LoadCreditsMenu()
