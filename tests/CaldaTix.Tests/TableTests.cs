@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework.GamerServices;
 using Xunit;
 
@@ -108,6 +109,36 @@ namespace CaldaTix.Tests
             Assert.Equal(new[] { "1H", "2H" }, TestGame.Names(Gameplay.Foundations[0]));
             Assert.Empty(Gameplay.Piles[0]);
             Assert.Equal(20, Gameplay.Score);
+        }
+
+        [Fact]
+        public void AnInvalidActionVibratesFifteenFramesOnlyWhenVibrationIsEnabled()
+        {
+            TestGame.ClearTable();
+            Gameplay.Piles[0].Add(TestGame.Card(5, ECardSuit.S));
+            Cursor.GoToPile(0);
+            FieldInfo framesRemaining = typeof(Vibration).GetField("FramesRemaining", BindingFlags.NonPublic | BindingFlags.Static);
+            bool vibrationEnabled = Globals.Options.VibrationEnabled;
+
+            try
+            {
+                foreach (bool enabled in new[] { false, true })
+                {
+                    Globals.Options.VibrationEnabled = enabled;
+                    while ((int)framesRemaining.GetValue(null) >= 0)
+                    {
+                        Vibration.Update();
+                    }
+
+                    TestGame.Press(Pad.Y);
+
+                    Assert.Equal(enabled ? 15 : -1, (int)framesRemaining.GetValue(null));
+                }
+            }
+            finally
+            {
+                Globals.Options.VibrationEnabled = vibrationEnabled;
+            }
         }
 
         [Fact]
