@@ -1135,7 +1135,6 @@ namespace CaldaTix
             foreach (CMovingCards movingCards in cardsToRemove)
             {
                 ListOfMovingCards.Remove(movingCards);
-                break;
             }
         }
 
