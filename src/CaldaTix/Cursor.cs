@@ -126,7 +126,8 @@ namespace CaldaTix
                     if (LocationIndex == 0) GoToStock();
                     if (LocationIndex == 1 && Gameplay.Waste.Count > 0) GoToWaste();
                     if (LocationIndex == 1 && Gameplay.Waste.Count == 0) GoToStock();
-                    if (LocationIndex == 2) GoToFoundation(0);
+                    if (LocationIndex == 2 && Gameplay.Waste.Count > 0) GoToWaste();
+                    if (LocationIndex == 2 && Gameplay.Waste.Count == 0) GoToFoundation(0);
                     if (LocationIndex >= 3) GoToFoundation(LocationIndex - 3);
                     break;
             }
