@@ -92,12 +92,14 @@ namespace CaldaTix
                 {
                     FileName = System.IO.Path.Combine(container.Path, FileName);
 
-                    System.IO.FileStream fs = System.IO.File.Create(FileName);
-                    System.Xml.Serialization.XmlSerializer XSer = new XmlSerializer(ObjectToSerialize.GetType());
+                    using (System.IO.FileStream fs = System.IO.File.Create(FileName))
+                    {
+                        System.Xml.Serialization.XmlSerializer XSer = new XmlSerializer(ObjectToSerialize.GetType());
 
-                    XSer.Serialize(fs, ObjectToSerialize);
+                        XSer.Serialize(fs, ObjectToSerialize);
 
-                    fs.Close();
+                        fs.Close();
+                    }
                 }
             }
         }
