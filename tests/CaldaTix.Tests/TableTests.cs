@@ -16,12 +16,7 @@ namespace CaldaTix.Tests
             TestGame.MainMenuWithoutGame();
             TestGame.Choose(Texts.MainMenu_NewGame);
             TestGame.Choose(threeCardsMode ? Texts.NewGameMenu_PlayThree : Texts.NewGameMenu_PlayOne);
-            // The cards of a row land together, and all of them leave the cards in motion in that frame.
-            for (int frame = 0; frame < 10000 && Gameplay.GameplayState != EGameplayState.Playing; frame++)
-            {
-                TestGame.Frame(Pad.None);
-                Assert.DoesNotContain(Gameplay.ListOfMovingCards, movingCards => movingCards.Finished);
-            }
+            TestGame.PlayUntilDealt();
 
             Assert.Equal(EGameplayState.Playing, Gameplay.GameplayState);
             Assert.Equal(threeCardsMode, Gameplay.ThreeCardsMode);

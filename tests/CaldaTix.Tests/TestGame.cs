@@ -65,11 +65,13 @@ namespace CaldaTix.Tests
             PlayUntilDealt();
         }
 
+        // The cards of a row land together, and all of them leave the cards in motion in that frame.
         public static void PlayUntilDealt()
         {
             for (int frame = 0; frame < 10000 && Gameplay.GameplayState != EGameplayState.Playing; frame++)
             {
                 Frame(Pad.None);
+                Assert.DoesNotContain(Gameplay.ListOfMovingCards, movingCards => movingCards.Finished);
             }
         }
 
