@@ -104,7 +104,7 @@ namespace CaldaTix
             }
         }
 
-        public static void DeserializeFromFile<t>(string FileName, out t ObjectToDeserialize)
+        public static void DeserializeFromFile<T>(string FileName, out T ObjectToDeserialize)
         {
             Globals.GameInstance.ResetElapsedTime();
 
@@ -119,9 +119,9 @@ namespace CaldaTix
 
                 using (System.IO.FileStream FileToRead = System.IO.File.OpenRead(FileName))
                 {
-                    System.Xml.Serialization.XmlSerializer XSer = new XmlSerializer(typeof(t));
+                    System.Xml.Serialization.XmlSerializer XSer = new XmlSerializer(typeof(T));
 
-                    ObjectToDeserialize = (t)XSer.Deserialize(FileToRead);
+                    ObjectToDeserialize = (T)XSer.Deserialize(FileToRead);
 
                     FileToRead.Close();
                 }
