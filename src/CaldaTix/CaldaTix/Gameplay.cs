@@ -325,8 +325,8 @@ namespace CaldaTix
             int timeWidth = (int)Textures.ScoreboardSpriteFont.MeasureString(Texts.Scoreboard_Time + "   ").X;
             int y = (int)Textures.ScoreboardSpriteFont.MeasureString(Texts.Scoreboard_Score + Texts.Scoreboard_Time + "0").Y;
             string time = Gameplay.GetTimeStringFromFrames(Gameplay.TimeFrames);
-            Vector2 scorePosition = new Vector2(375, 660 - y + ScoreSecondsBetweenTimePenalizations);
-            Vector2 timePosition = new Vector2(905 - characterWidth * time.Length - timeWidth, 660 - y + ScoreSecondsBetweenTimePenalizations);
+            Vector2 scorePosition = new Vector2(375, 660 - y + 10);
+            Vector2 timePosition = new Vector2(905 - characterWidth * time.Length - timeWidth, 660 - y + 10);
             Vector2 delta = new Vector2(3f, 3f);
             Color shadow = Color.Black;
 
@@ -1107,13 +1107,13 @@ namespace CaldaTix
 
             if (Input.PressedState.Left && !Input.PreviousPressedState.Left || Input.PressedState.Left && Input.PreviousPressedState.Left && WaitToRepeatCounter == 0)
             {
-                WaitToRepeatCounter = Input.PreviousPressedState.Left ? Gameplay.ScoreSecondsBetweenTimePenalizations : 25;
+                WaitToRepeatCounter = Input.PreviousPressedState.Left ? Constants.WaitToRepeatKeyShortPause : Constants.WaitToRepeatKeyLongPause;
                 Cursor.MoveLeft();
             }
 
             if (Input.PressedState.Right && !Input.PreviousPressedState.Right || Input.PressedState.Right && Input.PreviousPressedState.Right && WaitToRepeatCounter == 0)
             {
-                WaitToRepeatCounter = Input.PreviousPressedState.Right ? Gameplay.ScoreSecondsBetweenTimePenalizations : 25;
+                WaitToRepeatCounter = Input.PreviousPressedState.Right ? Constants.WaitToRepeatKeyShortPause : Constants.WaitToRepeatKeyLongPause;
                 Cursor.MoveRight();
             }
 
