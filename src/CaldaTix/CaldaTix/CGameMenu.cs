@@ -771,14 +771,14 @@ namespace CaldaTix
                 for (int IndexCol = 0; IndexCol <= Textures.CardBacks.GetUpperBound(0); IndexCol++)
                     for (int IndexRow = 0; IndexRow <= Textures.CardBacks.GetUpperBound(1); IndexRow++)
                     {
-                        MySpriteBatch.Draw(Textures.CardBacks[IndexCol, IndexRow].Texture, new Rectangle(PanelRectangle.X + ThumbnailSeparation + IndexCol * (92 + ThumbnailSeparation), PanelRectangle.Y + ThumbnailSeparation + IndexRow * (124 + ThumbnailSeparation) - CardBackSeparation, 92, 124), Color.White);
+                        MySpriteBatch.Draw(Textures.CardBacks[IndexCol, IndexRow].Texture, new Rectangle(PanelRectangle.X + ThumbnailSeparation + IndexCol * (Constants.CardWidth + ThumbnailSeparation), PanelRectangle.Y + ThumbnailSeparation + IndexRow * (Constants.CardHeight + ThumbnailSeparation) - CardBackSeparation, Constants.CardWidth, Constants.CardHeight), Color.White);
                     }
 
                 MySpriteBatch.Draw(
                     Textures.SelectedCardBack,
                     new Vector2(
-                        PanelRectangle.X + ThumbnailSeparation + CardBackMenuSelectedX * (92 + ThumbnailSeparation) - ((Textures.SelectedCardBack.Width - 92) / 2),
-                        PanelRectangle.Y + ThumbnailSeparation + CardBackMenuSelectedY * (124 + ThumbnailSeparation) - ((Textures.SelectedCardBack.Height - 124) / 2) - CardBackSeparation),
+                        PanelRectangle.X + ThumbnailSeparation + CardBackMenuSelectedX * (Constants.CardWidth + ThumbnailSeparation) - ((Textures.SelectedCardBack.Width - Constants.CardWidth) / 2),
+                        PanelRectangle.Y + ThumbnailSeparation + CardBackMenuSelectedY * (Constants.CardHeight + ThumbnailSeparation) - ((Textures.SelectedCardBack.Height - Constants.CardHeight) / 2) - CardBackSeparation),
                     Color.White);
             }
 
@@ -1254,8 +1254,8 @@ namespace CaldaTix
             CurrentMenu = ECurrentMenu.CardBack;
 
             MenuItems.Clear();
-            PanelWidth = (Textures.CardBacks.GetUpperBound(0) + 1) * 92 + Textures.CardBacks.GetUpperBound(0) * ThumbnailSeparation;
-            PanelBlockHeight = ((Textures.CardBacks.GetUpperBound(1) + 1) * 124 + Textures.CardBacks.GetUpperBound(1) * ThumbnailSeparation) / 40 + 2;
+            PanelWidth = (Textures.CardBacks.GetUpperBound(0) + 1) * Constants.CardWidth + Textures.CardBacks.GetUpperBound(0) * ThumbnailSeparation;
+            PanelBlockHeight = ((Textures.CardBacks.GetUpperBound(1) + 1) * Constants.CardHeight + Textures.CardBacks.GetUpperBound(1) * ThumbnailSeparation) / 40 + 2;
 
             for (int X = 0; X <= Textures.CardBacks.GetUpperBound(0); X++)
                 for (int Y = 0; Y <= Textures.CardBacks.GetUpperBound(1); Y++)

@@ -39,8 +39,8 @@ namespace CaldaTix
                     {
                         if (Gameplay.Waste[i] == cardsToMove.First())
                         {
-                            OriginVector.X = 310 + 19 * (Gameplay.VisibleCardsInWaste - 1);
-                            OriginVector.Y = 60;
+                            OriginVector.X = Constants.WasteX + Constants.CardSeparationInWaste * (Gameplay.VisibleCardsInWaste - 1);
+                            OriginVector.Y = Constants.WasteY;
 
                             if (Gameplay.VisibleCardsInWaste > 1)
                                 Gameplay.VisibleCardsInWaste--;
@@ -54,14 +54,14 @@ namespace CaldaTix
                 // If not, search in the foundations
                 if (!foundOrigin)
                 {
-                    for(int i=0; i<=3; i++)
+                    for(int i=0; i<=Constants.LastFoundationIndex; i++)
                     {
                         if (Gameplay.Foundations[i].Count > 0)
                         {
                             if (Gameplay.Foundations[i].Last() == cardsToMove.First())
                             {
                                 OriginVector.X = Gameplay.GetFoundationX(i);
-                                OriginVector.Y = 60;
+                                OriginVector.Y = Constants.FoundationsY;
                                 OriginLocation = ECardLocation.Foundation;
                                 foundOrigin = true;
                                 break;
@@ -73,7 +73,7 @@ namespace CaldaTix
                 // If not, search in the pile decks
                 if (!foundOrigin)
                 {
-                    for (int i=0; i<=6; i++)
+                    for (int i=0; i<=Constants.LastPileIndex; i++)
                     {
                         List<CGameCard> pile = Gameplay.Piles[i];
                         if (pile.Count > 0)
@@ -100,8 +100,8 @@ namespace CaldaTix
                     {
                         if (item == cardsToMove.First())
                         {
-                            OriginVector.X = 168 + 3 * (Gameplay.GetImagesInStock() - 1);
-                            OriginVector.Y = 60;
+                            OriginVector.X = Constants.StockX + Constants.CardSeparationInStock * (Gameplay.GetImagesInStock() - 1);
+                            OriginVector.Y = Constants.StockY;
                             OriginLocation = ECardLocation.Stock;
                             break;
                         }
@@ -116,26 +116,26 @@ namespace CaldaTix
                 {
                     case ECardLocation.Foundation:
                         DestinationVector.X = Gameplay.GetFoundationX(DestinationIndex);
-                        DestinationVector.Y = 60;
+                        DestinationVector.Y = Constants.FoundationsY;
                         break;
                     case ECardLocation.Pile:
                         DestinationVector.X = Gameplay.GetPileX(DestinationIndex);
 
                         List<CGameCard> destPile = Gameplay.Piles[destinationIndex];
                         if (destPile.Count == 0)
-                            DestinationVector.Y = 209;
+                            DestinationVector.Y = Constants.PilesY;
                         else
-                            DestinationVector.Y = Gameplay.GetCardInPileY(DestinationIndex, destPile.Count - 1) + 24;
+                            DestinationVector.Y = Gameplay.GetCardInPileY(DestinationIndex, destPile.Count - 1) + Constants.CardSeparation;
                         break;
                 }
             }
             else
             {
-                OriginVector.X = 168 + 3 * (Gameplay.GetImagesInStock() - 1);
-                OriginVector.Y = 60;
+                OriginVector.X = Constants.StockX + Constants.CardSeparationInStock * (Gameplay.GetImagesInStock() - 1);
+                OriginVector.Y = Constants.StockY;
 
                 DestinationVector.X = Gameplay.GetPileX(DestinationIndex);
-                DestinationVector.Y = 209 + 6 * (int)destinationCardIndexInInitialization;
+                DestinationVector.Y = Constants.PilesY + Constants.CardSeparationDownturned * (int)destinationCardIndexInInitialization;
             }
         }
 
@@ -158,7 +158,7 @@ namespace CaldaTix
         {
             for (int y = 0; y <= CardsBeingMoved.Count - 1; y++)
             {
-                Gameplay.DrawCard(mySpriteBatch, CardsBeingMoved[y], Convert.ToInt32(CurrentVector.X), Convert.ToInt32(CurrentVector.Y) + y * 24);
+                Gameplay.DrawCard(mySpriteBatch, CardsBeingMoved[y], Convert.ToInt32(CurrentVector.X), Convert.ToInt32(CurrentVector.Y) + y * Constants.CardSeparation);
             }
         }
 

@@ -66,7 +66,7 @@ namespace CaldaTix
 
         public static bool IsEmptyPile(int pileIndex)
         {
-            if (pileIndex < 0 || pileIndex > 6)
+            if (pileIndex < 0 || pileIndex > Constants.LastPileIndex)
                 return true;
 
             return Gameplay.Piles[pileIndex].Count == 0;
@@ -138,7 +138,7 @@ namespace CaldaTix
             switch (Location)
             {
                 case ECardLocation.Stock:
-                    GoToFoundation(3);
+                    GoToFoundation(Constants.LastFoundationIndex);
                     break;
                 case ECardLocation.Waste:
                     GoToStock();
@@ -153,7 +153,7 @@ namespace CaldaTix
                     break;
                 case ECardLocation.Pile:
                     int moveLeftPileIndex = LocationIndex - 1;
-                    if (moveLeftPileIndex < 0) moveLeftPileIndex = 6;
+                    if (moveLeftPileIndex < 0) moveLeftPileIndex = Constants.LastPileIndex;
                     GoToPile(moveLeftPileIndex);
                     break;
             }
@@ -173,14 +173,14 @@ namespace CaldaTix
                     GoToFoundation(0);
                     break;
                 case ECardLocation.Foundation:
-                    if (LocationIndex < 3)
+                    if (LocationIndex < Constants.LastFoundationIndex)
                         GoToFoundation(LocationIndex + 1);
                     else
                         GoToStock();
                     break;
                 case ECardLocation.Pile:
                     int moveRightPileIndex = LocationIndex + 1;
-                    if (moveRightPileIndex > 6) moveRightPileIndex = 0;
+                    if (moveRightPileIndex > Constants.LastPileIndex) moveRightPileIndex = 0;
                     GoToPile(moveRightPileIndex);
                     break;
             }

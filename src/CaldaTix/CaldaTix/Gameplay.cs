@@ -188,7 +188,7 @@ namespace CaldaTix
 
         public static int GetPileX(int pileIndex)
         {
-            return 168 + pileIndex * 142;
+            return Constants.PilesX + pileIndex * (Constants.CardWidth + Constants.PileSeparation);
         }
 
         public static int GetFoundationX(int foundationIndex)
@@ -198,7 +198,7 @@ namespace CaldaTix
 
         public static int GetCardInPileY(int pileIndex, int cardIndex)
         {
-            int yPosition = 209;
+            int yPosition = Constants.PilesY;
             List<CGameCard> pile = Piles[pileIndex];
             for (int i = 0; i <= cardIndex; i++)
             {
@@ -206,11 +206,11 @@ namespace CaldaTix
                 {
                     if (pile[i - 1].IsDownturned)
                     {
-                        yPosition += 6;
+                        yPosition += Constants.CardSeparationDownturned;
                     }
                     else
                     {
-                        yPosition += 24;
+                        yPosition += Constants.CardSeparation;
                     }
                 }
             }
@@ -255,22 +255,22 @@ namespace CaldaTix
             switch (Cursor.Location)
             {
                 case ECardLocation.Stock:
-                    x = 168 + (92 - Textures.Cursor.Width) / 2 + 3 * (Gameplay.GetImagesInStock() - 1);
+                    x = Constants.StockX + (Constants.CardWidth - Textures.Cursor.Width) / 2 + Constants.CardSeparationInStock * (Gameplay.GetImagesInStock() - 1);
                     y = 122;
                     break;
 
                 case ECardLocation.Waste:
-                    x = 310 + (92 - Textures.Cursor.Width) / 2 + 19 * (Gameplay.VisibleCardsInWaste - 1);
+                    x = Constants.WasteX + (Constants.CardWidth - Textures.Cursor.Width) / 2 + Constants.CardSeparationInWaste * (Gameplay.VisibleCardsInWaste - 1);
                     y = 122;
                     break;
 
                 case ECardLocation.Foundation:
-                    x = Gameplay.GetFoundationX(Cursor.LocationIndex) + (92 - Textures.Cursor.Width) / 2;
+                    x = Gameplay.GetFoundationX(Cursor.LocationIndex) + (Constants.CardWidth - Textures.Cursor.Width) / 2;
                     y = 122;
                     break;
 
                 case ECardLocation.Pile:
-                    x = Gameplay.GetPileX(Cursor.LocationIndex) + (92 - Textures.Cursor.Width) / 2;
+                    x = Gameplay.GetPileX(Cursor.LocationIndex) + (Constants.CardWidth - Textures.Cursor.Width) / 2;
                     y = Gameplay.GetLastCardInPileY(Cursor.LocationIndex) + 62;
                     break;
             }
@@ -286,7 +286,7 @@ namespace CaldaTix
         public static void DrawCard(SpriteBatch mySpriteBatch, CGameCard card, int x, int y)
         {
             mySpriteBatch.Draw(card.IsDownturned ? Globals.Options.CardBackTexture : card.Image, 
-                                new Rectangle(x, y, 92, 124), 
+                                new Rectangle(x, y, Constants.CardWidth, Constants.CardHeight), 
                                 card == Gameplay.SelectedCards.LastOrDefault() ? new Color(255, 150, 150) : Color.White);
         }
 
@@ -305,7 +305,7 @@ namespace CaldaTix
             TimeSpan timeSpan = TimeSpan.FromSeconds((double)(timeFrames / Globals.GameInstance.FramesPerSecond));
 
             string timeSpanToString = timeSpan.ToString();
-            timeSpanToString = timeSpanToString.Remove(0, timeSpanToString.Length - 7);
+            timeSpanToString = timeSpanToString.Remove(0, timeSpanToString.Length - numberOfCharactersInTime);
             return timeSpanToString;
         }
 
@@ -314,7 +314,7 @@ namespace CaldaTix
             TimeSpan timeSpan = new TimeSpan(hours, minutes, seconds);
 
             string timeSpanToString = timeSpan.ToString();
-            timeSpanToString = timeSpanToString.Remove(0, timeSpanToString.Length - 7);
+            timeSpanToString = timeSpanToString.Remove(0, timeSpanToString.Length - numberOfCharactersInTime);
             return timeSpanToString;
         }
 
@@ -325,8 +325,8 @@ namespace CaldaTix
             int timeWidth = (int)Textures.ScoreboardSpriteFont.MeasureString(Texts.Scoreboard_Time + "   ").X;
             int y = (int)Textures.ScoreboardSpriteFont.MeasureString(Texts.Scoreboard_Score + Texts.Scoreboard_Time + "0").Y;
             string time = Gameplay.GetTimeStringFromFrames(Gameplay.TimeFrames);
-            Vector2 scorePosition = new Vector2(375, 660 - y + 10);
-            Vector2 timePosition = new Vector2(905 - characterWidth * time.Length - timeWidth, 660 - y + 10);
+            Vector2 scorePosition = new Vector2(Constants.ScoreboardX, Constants.ScreenHeight - Constants.VerticalSafeArea - y + 10);
+            Vector2 timePosition = new Vector2(Constants.ScreenWidth - Constants.ScoreboardX - characterWidth * time.Length - timeWidth, Constants.ScreenHeight - Constants.VerticalSafeArea - y + 10);
             Vector2 delta = new Vector2(3f, 3f);
             Color shadow = Color.Black;
 
@@ -362,7 +362,7 @@ namespace CaldaTix
         {
             for (int zOrder = 0; zOrder < Gameplay.GetImagesInStock(); zOrder++)
             {
-                Rectangle destinationRectangle = new Rectangle(168 + 3 * zOrder, 60, 92, 124);
+                Rectangle destinationRectangle = new Rectangle(Constants.StockX + Constants.CardSeparationInStock * zOrder, Constants.StockY, Constants.CardWidth, Constants.CardHeight);
 
                 if (Stock.Count == 0)
                 {
@@ -381,27 +381,27 @@ namespace CaldaTix
             {
                 for (int i = 1; i <= Gameplay.VisibleCardsInWaste; i++)
                 {
-                    Gameplay.DrawCard(mySpriteBatch, Gameplay.Waste[Gameplay.Waste.Count - 1 - Gameplay.VisibleCardsInWaste + i], 310 + 19 * (i - 1), 60);
+                    Gameplay.DrawCard(mySpriteBatch, Gameplay.Waste[Gameplay.Waste.Count - 1 - Gameplay.VisibleCardsInWaste + i], Constants.WasteX + Constants.CardSeparationInWaste * (i - 1), Constants.WasteY);
                 }
             }
 
-            for (int i = 0; i <= 3; i++)
+            for (int i = 0; i <= Constants.LastFoundationIndex; i++)
             {
                 List<CGameCard> foundation = Foundations[i];
                 if (foundation.Count > 0)
                 {
-                    Gameplay.DrawCard(mySpriteBatch, foundation[foundation.Count - 1], Gameplay.GetFoundationX(i), 60);
+                    Gameplay.DrawCard(mySpriteBatch, foundation[foundation.Count - 1], Gameplay.GetFoundationX(i), Constants.FoundationsY);
                 }
                 else
                 {
-                    mySpriteBatch.Draw(Textures.Foundation, new Rectangle(Gameplay.GetFoundationX(i), 60, 92, 124), Color.White);
+                    mySpriteBatch.Draw(Textures.Foundation, new Rectangle(Gameplay.GetFoundationX(i), Constants.FoundationsY, Constants.CardWidth, Constants.CardHeight), Color.White);
                 }
             }
 
-            for (int pileIndex = 0; pileIndex <= 6; pileIndex++)
+            for (int pileIndex = 0; pileIndex <= Constants.LastPileIndex; pileIndex++)
             {
                 List<CGameCard> pile = Piles[pileIndex];
-                int yPosition = 209;
+                int yPosition = Constants.PilesY;
                 int xPosition = GetPileX(pileIndex);
                 for (int cardIndex = 0; cardIndex < pile.Count; cardIndex++)
                 {
@@ -409,11 +409,11 @@ namespace CaldaTix
                     {
                         if (pile[cardIndex - 1].IsDownturned)
                         {
-                            yPosition += 6;
+                            yPosition += Constants.CardSeparationDownturned;
                         }
                         else
                         {
-                            yPosition += 24;
+                            yPosition += Constants.CardSeparation;
                         }
                     }
 
@@ -581,7 +581,7 @@ namespace CaldaTix
                 case ECardLocation.Pile:
                     if (Piles[Cursor.LocationIndex].Count == 0)
                     {
-                        if (SelectedCards.First().Number == 13)
+                        if (SelectedCards.First().Number == Constants.LastCardRank)
                         {
                             cardsToMove.AddRange(SelectedCards);
 
@@ -618,7 +618,7 @@ namespace CaldaTix
                 case ECardLocation.Foundation:
                     if (Foundations[Cursor.LocationIndex].Count == 0)
                     {
-                        if (SelectedCards.Last().Number == 1)
+                        if (SelectedCards.Last().Number == Constants.FirstCardRank)
                         {
                             cardsToMove.Add(SelectedCards.Last());
 
@@ -677,10 +677,10 @@ namespace CaldaTix
 
             if (sourceCard != null)
             {
-                for (int i = 0; i <= 3; i++)
+                for (int i = 0; i <= Constants.LastFoundationIndex; i++)
                 {
                     List<CGameCard> foundation = Foundations[i];
-                    if ((foundation.Count == 0 && sourceCard.Number == 1) ||
+                    if ((foundation.Count == 0 && sourceCard.Number == Constants.FirstCardRank) ||
                         (foundation.Count > 0 &&
                         sourceCard.Number == foundation.Last().Number + 1 &&
                         sourceCard.Suit == foundation.Last().Suit))
@@ -878,9 +878,9 @@ namespace CaldaTix
 
         public static void UpdatePopulatingPiles()
         {
-            if (Gameplay.PopulatingPilesCounter >= Gameplay.PopulatingPilesCardIndex * Gameplay.PopulatingPilesCounterInterval && Gameplay.PopulatingPilesCardIndex <= 6)
+            if (Gameplay.PopulatingPilesCounter >= Gameplay.PopulatingPilesCardIndex * Gameplay.PopulatingPilesCounterInterval && Gameplay.PopulatingPilesCardIndex <= Constants.LastPileIndex)
             {
-                for (int i = Gameplay.PopulatingPilesCardIndex; i <= 6; i++)
+                for (int i = Gameplay.PopulatingPilesCardIndex; i <= Constants.LastPileIndex; i++)
                 {
                     CGameCard card = Stock.Last();
                     card.IsDownturned = !(i == Gameplay.PopulatingPilesCardIndex);
@@ -925,7 +925,7 @@ namespace CaldaTix
             if (Gameplay.CompletingCounter <= 0)
             {
                 List<CGameCard> cardsToMove = new List<CGameCard>();
-                for (int foundationIndex = 0; foundationIndex <= 3; foundationIndex++)
+                for (int foundationIndex = 0; foundationIndex <= Constants.LastFoundationIndex; foundationIndex++)
                 {
                     if (!IsLocked(ECardLocation.Foundation, foundationIndex))
                     {
@@ -939,7 +939,7 @@ namespace CaldaTix
                         {
                             if (pile.Count > 0)
                             {
-                                if ((foundationLastCard == null && pile.Last().Number == 1) ||
+                                if ((foundationLastCard == null && pile.Last().Number == Constants.FirstCardRank) ||
                                     (foundationLastCard != null && pile.Last().Number == foundationLastCard.Number + 1 && pile.Last().Suit == foundationLastCard.Suit))
                                 {
                                     cardsToMove.Add(pile.Last());
@@ -952,7 +952,7 @@ namespace CaldaTix
 
                         foreach (CGameCard card in Gameplay.Stock)
                         {
-                            if ((foundationLastCard == null && card.Number == 1) ||
+                            if ((foundationLastCard == null && card.Number == Constants.FirstCardRank) ||
                                 (foundationLastCard != null && card.Number == foundationLastCard.Number + 1 && card.Suit == foundationLastCard.Suit))
                             {
                                 cardsToMove.Add(card);
@@ -966,7 +966,7 @@ namespace CaldaTix
                         {
                             for (int i = Gameplay.Waste.Count - 1; i >= 0; i--)
                             {
-                                if ((foundationLastCard == null && Gameplay.Waste[i].Number == 1) ||
+                                if ((foundationLastCard == null && Gameplay.Waste[i].Number == Constants.FirstCardRank) ||
                                     (foundationLastCard != null && Gameplay.Waste[i].Number == foundationLastCard.Number + 1 && Gameplay.Waste[i].Suit == foundationLastCard.Suit))
                                 {
                                     cardsToMove.Add(Gameplay.Waste[i]);
@@ -989,10 +989,10 @@ namespace CaldaTix
             {
                 // Check to find out whether there are enough cards in the foundation to finish the game:
                 bool gameFinished = true;
-                for (int foundationIndex = 0; foundationIndex <= 3; foundationIndex++)
+                for (int foundationIndex = 0; foundationIndex <= Constants.LastFoundationIndex; foundationIndex++)
                 {
                     if (Gameplay.Foundations[foundationIndex].Count <= 0 ||
-                        Gameplay.Foundations[foundationIndex].Last().Number != 13)
+                        Gameplay.Foundations[foundationIndex].Last().Number != Constants.LastCardRank)
                     {
                         gameFinished = false;
                     }

@@ -80,7 +80,7 @@ namespace CaldaTix
             Gameplay.OriginalCards = new List<CGameCard>();
             for (var suit = ECardSuit.C; suit <= ECardSuit.S; suit++)
             {
-                for (var number = 1; number <= 13; number++)
+                for (var number = Constants.FirstCardRank; number <= Constants.LastCardRank; number++)
                 {
                     var cardImage = contentManager.Load<Texture2D>(suit.ToString() + number.ToString());
                     var card = new CGameCard(number, suit, cardImage);
