@@ -257,7 +257,7 @@ namespace CaldaTix
                                         if (!Input.PreviousPressedState.MenuLeft ||
                                             (Input.PreviousPressedState.MenuLeft && MenuWaitToRepeatKeyCounter == 0))
                                         {
-                                            MenuWaitToRepeatKeyCounter = !Input.PreviousPressedState.MenuLeft ? 25 : 5;
+                                            MenuWaitToRepeatKeyCounter = !Input.PreviousPressedState.MenuLeft ? Constants.MenuWaitToRepeatKeyLongPause : Constants.MenuWaitToRepeatKeyShortPause;
 
                                             if (SelectedIndex == 2)
                                                 if (Globals.Options.SoundVolumeBars > 0)
@@ -285,17 +285,17 @@ namespace CaldaTix
                                         if (!Input.PreviousPressedState.MenuRight ||
                                             (Input.PreviousPressedState.MenuRight && MenuWaitToRepeatKeyCounter == 0))
                                         {
-                                            MenuWaitToRepeatKeyCounter = !Input.PreviousPressedState.MenuRight ? 25 : 5;
+                                            MenuWaitToRepeatKeyCounter = !Input.PreviousPressedState.MenuRight ? Constants.MenuWaitToRepeatKeyLongPause : Constants.MenuWaitToRepeatKeyShortPause;
 
                                             if (SelectedIndex == 2)
-                                                if (Globals.Options.SoundVolumeBars < 30)
+                                                if (Globals.Options.SoundVolumeBars < Constants.TotalVolumeBars)
                                                 {
                                                     Globals.Options.SoundVolumeBars++;
                                                     Sounds.MenuMove.Play();
                                                 }
 
                                             if (SelectedIndex == 3)
-                                                if (Globals.Options.MusicVolumeBars < 30)
+                                                if (Globals.Options.MusicVolumeBars < Constants.TotalVolumeBars)
                                                 {
                                                     Globals.Options.MusicVolumeBars++;
                                                     Sounds.MenuMove.Play();
@@ -652,10 +652,10 @@ namespace CaldaTix
             Rectangle FullPanelRectangle;
 
             PanelRectangle = new Rectangle(
-                (1280 - (PanelWidth + 80)) / 2,
+                (Constants.ScreenWidth - (PanelWidth + 80)) / 2,
                 Globals.Block2PixelY(PanelBlockY) - 20,
                 PanelWidth + 80,
-                PanelBlockHeight * 40 + 40);
+                PanelBlockHeight * Constants.BlockSize + 40);
             FullPanelRectangle = PanelRectangle;
 
             MySpriteBatch.Draw(Textures.White, FullPanelRectangle, PanelColor);
@@ -667,7 +667,7 @@ namespace CaldaTix
                         TitleY = (FullPanelRectangle.Y - Textures.Title.Height) / 2;
 
                     MySpriteBatch.Draw(Textures.Title,
-                        new Vector2((1280 - Textures.Title.Width) / 2, TitleY.Value),
+                        new Vector2((Constants.ScreenWidth - Textures.Title.Width) / 2, TitleY.Value),
                         Color.White);
                 }
 
@@ -687,14 +687,14 @@ namespace CaldaTix
                 string MyString = MenuItems[Index].Text;
                 Vector2 TextThumbPosition = new Vector2(
                     Convert.ToInt32(
-                        (1280 - Convert.ToInt32((Index == SelectedIndex ? Textures.MenuBoldSpriteFont : Textures.MenuSpriteFont).MeasureString(MyString).X)) / 2), 
+                        (Constants.ScreenWidth - Convert.ToInt32((Index == SelectedIndex ? Textures.MenuBoldSpriteFont : Textures.MenuSpriteFont).MeasureString(MyString).X)) / 2), 
                         Globals.Block2PixelY(BlockPosition));
                 if (CurrentMenu == ECurrentMenu.Options)
                     TextThumbPosition.X = PanelRectangle.Left + ThumbnailSeparation;
 
                 if (Index == SelectedIndex)
                 {
-                    TextThumbPosition.X += (float)(Math.Sin(AnimationAngle) * 2);
+                    TextThumbPosition.X += (float)(Math.Sin(AnimationAngle) * Constants.MenuAnimationRadius);
                 }
 
                 string FString = MenuItems[Index].Text;
@@ -713,7 +713,7 @@ namespace CaldaTix
                     if (Index == 2 || Index == 3)
                     {
                         int BarWidth = Convert.ToInt32(Textures.MenuSpriteFont.MeasureString("I").X);
-                        for (int i = 1; i <= 30; i++)
+                        for (int i = 1; i <= Constants.TotalVolumeBars; i++)
                         {
                             Color c;
                             if (Index == 2)
@@ -804,7 +804,7 @@ namespace CaldaTix
                 DrawStringWithShadow(MySpriteBatch, Texts.Score, new Vector2(ScorePositionX, Globals.Block2PixelY(PanelBlockY + 1)), HighColor);
                 DrawStringWithShadow(MySpriteBatch, Texts.TimeUsed, new Vector2(TimeUsedPositionX, Globals.Block2PixelY(PanelBlockY + 1)), HighColor);
 
-                for (int Index = 0; Index < 10; Index++)
+                for (int Index = 0; Index < Constants.MaxHighScoresCount; Index++)
                 {
                     int PositionY = Globals.Block2PixelY(PanelBlockY + 2 + Index);
 
@@ -841,8 +841,8 @@ namespace CaldaTix
 
             if (CurrentMenu == ECurrentMenu.HelpController)
             {
-                int PositionX = (1280 - Textures.HelpController.Width) / 2;
-                int PositionY = (720 - Textures.HelpController.Height) / 2 - 5;
+                int PositionX = (Constants.ScreenWidth - Textures.HelpController.Width) / 2;
+                int PositionY = (Constants.ScreenHeight - Textures.HelpController.Height) / 2 - 5;
 
                 MySpriteBatch.Draw(Textures.HelpController, new Vector2(PositionX, PositionY), Color.White);
 
@@ -992,7 +992,7 @@ namespace CaldaTix
                         break;
 
                     case ECurrentMenu.ExitConfirmation:
-                        DrawStringWithShadow(MySpriteBatch, Texts.QuitGameQuestion, new Vector2(PanelRectangle.Left + 40, Globals.Block2PixelY(PanelBlockY)), TextColor);
+                        DrawStringWithShadow(MySpriteBatch, Texts.QuitGameQuestion, new Vector2(PanelRectangle.Left + ThumbnailSeparation, Globals.Block2PixelY(PanelBlockY)), TextColor);
                         Button1String = Texts.Yes;
                         Button2String = Texts.No;
                         break;
@@ -1187,7 +1187,7 @@ namespace CaldaTix
                 SelectedIndex = 0;
 
             LongestOptionWithValueStringWidth = GetLongestStringWidth(Texts.OptionsMenu_SoundVolume, Texts.OptionsMenu_MusicVolume, Texts.OptionsMenu_Vibration, Texts.OptionsMenu_CursorAnimation);
-            PanelWidth = ThumbnailSeparation + LongestOptionWithValueStringWidth + 30 * Convert.ToInt32(Textures.MenuSpriteFont.MeasureString("I").X);
+            PanelWidth = ThumbnailSeparation + LongestOptionWithValueStringWidth + Constants.TotalVolumeBars * Convert.ToInt32(Textures.MenuSpriteFont.MeasureString("I").X);
         }
 
         public void LoadHighScoresMenu()
@@ -1197,7 +1197,7 @@ namespace CaldaTix
             MenuItems.Clear();
 
             PanelBlockHeight = 10 + 4;
-            PanelWidth = 21 * 40;
+            PanelWidth = 21 * Constants.BlockSize;
 
             HighScoresMenu_ViewKlondikeByThrees = false;
         }
@@ -1209,7 +1209,7 @@ namespace CaldaTix
             MenuItems.Clear();
 
             PanelBlockHeight = 10 + 4;
-            PanelWidth = 17 * 40;
+            PanelWidth = 17 * Constants.BlockSize;
         }
 
         public void LoadHelpRulesMenu()
@@ -1219,7 +1219,7 @@ namespace CaldaTix
             MenuItems.Clear();
 
             PanelBlockHeight = 10 + 4;
-            PanelWidth = 17 * 40 + 9 * 40;
+            PanelWidth = 17 * Constants.BlockSize + 9 * Constants.BlockSize;
         }
 
         public void LoadCreditsMenu()
@@ -1237,7 +1237,7 @@ namespace CaldaTix
             CurrentMenu = ECurrentMenu.Background;
 
             MenuItems.Clear();
-            PanelBlockHeight = ((Textures.Backgrounds.GetUpperBound(1) + 1) * BackgroundThumbnailHeight + Textures.Backgrounds.GetUpperBound(1) * ThumbnailSeparation) / 40 + 2;
+            PanelBlockHeight = ((Textures.Backgrounds.GetUpperBound(1) + 1) * BackgroundThumbnailHeight + Textures.Backgrounds.GetUpperBound(1) * ThumbnailSeparation) / Constants.BlockSize + 2;
             PanelWidth = (Textures.Backgrounds.GetUpperBound(0) + 1) * BackgroundThumbnailWidth + Textures.Backgrounds.GetUpperBound(0) * ThumbnailSeparation;
 
             for (int X = 0; X <= Textures.Backgrounds.GetUpperBound(0); X++)
@@ -1255,7 +1255,7 @@ namespace CaldaTix
 
             MenuItems.Clear();
             PanelWidth = (Textures.CardBacks.GetUpperBound(0) + 1) * Constants.CardWidth + Textures.CardBacks.GetUpperBound(0) * ThumbnailSeparation;
-            PanelBlockHeight = ((Textures.CardBacks.GetUpperBound(1) + 1) * Constants.CardHeight + Textures.CardBacks.GetUpperBound(1) * ThumbnailSeparation) / 40 + 2;
+            PanelBlockHeight = ((Textures.CardBacks.GetUpperBound(1) + 1) * Constants.CardHeight + Textures.CardBacks.GetUpperBound(1) * ThumbnailSeparation) / Constants.BlockSize + 2;
 
             for (int X = 0; X <= Textures.CardBacks.GetUpperBound(0); X++)
                 for (int Y = 0; Y <= Textures.CardBacks.GetUpperBound(1); Y++)

@@ -37,7 +37,7 @@ namespace CaldaTix
 
         public static void UpdateAnimation()
         {
-            AnimationAngle += Math.PI / 20;
+            AnimationAngle += Constants.AnimationAngleVelocity;
             if (AnimationAngle > Math.PI * 2)
                 AnimationAngle -= Math.PI * 2;
         }

@@ -277,7 +277,7 @@ namespace CaldaTix
 
             if (Globals.Options.CursorAnimationEnabled)
             {
-                y += (float)(Math.Sin(Cursor.AnimationAngle) * 5d);
+                y += (float)(Math.Sin(Cursor.AnimationAngle) * Constants.CursorAnimationRadius);
             }
 
             mySpriteBatch.Draw(Textures.Cursor, new Vector2(x, y), Cursor.ValidMovement ? new Color(255, 0, 0) : Color.White);

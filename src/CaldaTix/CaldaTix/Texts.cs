@@ -114,7 +114,7 @@ namespace CaldaTix
         public static void LoadEnglish()
         {
             Texts.Version = string.Format("Version {0}.{1}",
-                1, 0);
+                Constants.GameVersionMajor, Constants.GameVersionMinor);
 
             Texts.MainMenu_ContinueGame = "Continue Game";
             Texts.MainMenu_NewGame = "New Game";
