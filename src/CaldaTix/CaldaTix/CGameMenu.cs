@@ -649,22 +649,20 @@ namespace CaldaTix
             }
 
             Rectangle PanelRectangle;
-            Rectangle FullPanelRectangle;
 
             PanelRectangle = new Rectangle(
                 (Constants.ScreenWidth - (PanelWidth + 80)) / 2,
                 Globals.Block2PixelY(PanelBlockY) - 20,
                 PanelWidth + 80,
                 PanelBlockHeight * Constants.BlockSize + 40);
-            FullPanelRectangle = PanelRectangle;
 
-            MySpriteBatch.Draw(Textures.White, FullPanelRectangle, PanelColor);
+            MySpriteBatch.Draw(Textures.White, PanelRectangle, PanelColor);
 
             if (Gameplay.GameplayState == EGameplayState.NoGame)
                 if (CurrentMenu == ECurrentMenu.Main || CurrentMenu == ECurrentMenu.NewGame)
                 {
                     if (TitleY == null)
-                        TitleY = (FullPanelRectangle.Y - Textures.Title.Height) / 2;
+                        TitleY = (PanelRectangle.Y - Textures.Title.Height) / 2;
 
                     MySpriteBatch.Draw(Textures.Title,
                         new Vector2((Constants.ScreenWidth - Textures.Title.Width) / 2, TitleY.Value),
@@ -686,9 +684,8 @@ namespace CaldaTix
 
                 string MyString = MenuItems[Index].Text;
                 Vector2 TextThumbPosition = new Vector2(
-                    Convert.ToInt32(
-                        (Constants.ScreenWidth - Convert.ToInt32((Index == SelectedIndex ? Textures.MenuBoldSpriteFont : Textures.MenuSpriteFont).MeasureString(MyString).X)) / 2), 
-                        Globals.Block2PixelY(BlockPosition));
+                    (Constants.ScreenWidth - Convert.ToInt32((Index == SelectedIndex ? Textures.MenuBoldSpriteFont : Textures.MenuSpriteFont).MeasureString(MyString).X)) / 2,
+                    Globals.Block2PixelY(BlockPosition));
                 if (CurrentMenu == ECurrentMenu.Options)
                     TextThumbPosition.X = PanelRectangle.Left + ThumbnailSeparation;
 
@@ -697,14 +694,13 @@ namespace CaldaTix
                     TextThumbPosition.X += (float)(Math.Sin(AnimationAngle) * Constants.MenuAnimationRadius);
                 }
 
-                string FString = MenuItems[Index].Text;
                 if (Index == SelectedIndex)
                 {
-                    DrawStringWithShadowBold(MySpriteBatch, FString, TextThumbPosition, TextColor);
+                    DrawStringWithShadowBold(MySpriteBatch, MyString, TextThumbPosition, TextColor);
                 }
                 else
                 {
-                    DrawStringWithShadow(MySpriteBatch, FString, TextThumbPosition, TextColor);
+                    DrawStringWithShadow(MySpriteBatch, MyString, TextThumbPosition, TextColor);
                 }
 
                 if (CurrentMenu == ECurrentMenu.Options)

@@ -302,7 +302,7 @@ namespace CaldaTix
 
         public static string GetTimeStringFromFrames(int timeFrames)
         {
-            TimeSpan timeSpan = TimeSpan.FromSeconds((double)(timeFrames / Globals.GameInstance.FramesPerSecond));
+            TimeSpan timeSpan = TimeSpan.FromSeconds(timeFrames / Globals.GameInstance.FramesPerSecond);
 
             string timeSpanToString = timeSpan.ToString();
             timeSpanToString = timeSpanToString.Remove(0, timeSpanToString.Length - numberOfCharactersInTime);

@@ -256,14 +256,14 @@ namespace CaldaTix
     {
         public Single SoundVolumeFactor
         {
-            get { return (Single)(Constants.SoundEffectBaseVolume * ((Single)SoundVolumeBars / (Single)Constants.TotalVolumeBars)); }
+            get { return Constants.SoundEffectBaseVolume * ((Single)SoundVolumeBars / Constants.TotalVolumeBars); }
         }
 
         public Single MusicVolumeFactor
         {
             get
             {
-                return (Single)((Single)Constants.MediaPlayerBaseVolume * MusicVolumeBars / Constants.TotalVolumeBars);
+                return Constants.MediaPlayerBaseVolume * MusicVolumeBars / Constants.TotalVolumeBars;
             }
         }
 

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Audio;
-using System.Globalization;
 
 namespace CaldaTix
 {
@@ -51,10 +50,8 @@ namespace CaldaTix
         {
             base.Initialize();
 
-            String CountryCode = CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
-
             // Load language.
-                Texts.LoadEnglish();
+            Texts.LoadEnglish();
 
             FramesPerSecond = GraphicsDevice.DisplayMode.RefreshRate == 0 ? 60 : GraphicsDevice.DisplayMode.RefreshRate;
 
