@@ -125,7 +125,7 @@ namespace CaldaTix.Tests
             TestGame.Choose(Texts.OptionsMenu_Vibration);
             Assert.False(Globals.Options.VibrationEnabled);
 
-            TestGame.Choose(Texts.OptionsMenu_SelectBackdground);
+            TestGame.Choose(Texts.OptionsMenu_SelectBackground);
             Assert.Equal(ECurrentMenu.Background, Globals.Menu.CurrentMenu);
             TestGame.Press(Pad.Left);
             TestGame.Press(Pad.A);

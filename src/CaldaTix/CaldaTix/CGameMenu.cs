@@ -1162,15 +1162,15 @@ namespace CaldaTix
             MenuItemsBlockY = 0;
         }
 
-        public void LoadOptionsMenu(bool resetSeletedIndex)
+        public void LoadOptionsMenu(bool resetSelectedIndex)
         {
             MenuBeforeOptions = CurrentMenu;
 
             CurrentMenu = ECurrentMenu.Options;
 
             MenuItems.Clear();
-            MenuItems.Add(SMenuItem.CreateNew(Texts.OptionsMenu_SelectBackdground, new SMenuItem.ExecuteEventHandler(OptionsMenu_SelectBackgroundEventHandler)));
-            MenuItems.Add(SMenuItem.CreateNew(Texts.OptionsMenu_SelectCardBack, new SMenuItem.ExecuteEventHandler(OptionsMenu_SelectCardBackdEventHandler)));
+            MenuItems.Add(SMenuItem.CreateNew(Texts.OptionsMenu_SelectBackground, new SMenuItem.ExecuteEventHandler(OptionsMenu_SelectBackgroundEventHandler)));
+            MenuItems.Add(SMenuItem.CreateNew(Texts.OptionsMenu_SelectCardBack, new SMenuItem.ExecuteEventHandler(OptionsMenu_SelectCardBackEventHandler)));
             MenuItems.Add(SMenuItem.CreateNew(Texts.OptionsMenu_SoundVolume));
             MenuItems.Add(SMenuItem.CreateNew(Texts.OptionsMenu_MusicVolume));
             MenuItems.Add(SMenuItem.CreateNew(Texts.OptionsMenu_CursorAnimation, new SMenuItem.ExecuteEventHandler(OptionsMenu_CursorAnimationEventHandler)));
@@ -1179,7 +1179,7 @@ namespace CaldaTix
 
             PanelBlockHeight = MenuItems.Count;
             MenuItemsBlockY = 0;
-            if (resetSeletedIndex)
+            if (resetSelectedIndex)
                 SelectedIndex = 0;
 
             LongestOptionWithValueStringWidth = GetLongestStringWidth(Texts.OptionsMenu_SoundVolume, Texts.OptionsMenu_MusicVolume, Texts.OptionsMenu_Vibration, Texts.OptionsMenu_CursorAnimation);
@@ -1410,7 +1410,7 @@ namespace CaldaTix
             LoadBackgroundMenu();
         }
 
-        private void OptionsMenu_SelectCardBackdEventHandler()
+        private void OptionsMenu_SelectCardBackEventHandler()
         {
             LoadCardBackMenu();
         }

@@ -23,7 +23,7 @@ namespace CaldaTix
         public static string MainMenu_Exit;
         public static string MainMenu_Credits;
 
-        public static string OptionsMenu_SelectBackdground;
+        public static string OptionsMenu_SelectBackground;
         public static string OptionsMenu_SelectCardBack;
         public static string OptionsMenu_SoundVolume;
         public static string OptionsMenu_MusicVolume;
@@ -125,7 +125,7 @@ namespace CaldaTix
             Texts.MainMenu_Credits = "Credits";
             Texts.MainMenu_Exit = "Exit";
 
-            Texts.OptionsMenu_SelectBackdground = "Select Background";
+            Texts.OptionsMenu_SelectBackground = "Select Background";
             Texts.OptionsMenu_SelectCardBack = "Select Card Back";
             Texts.OptionsMenu_SoundVolume = "Sound Volume:";
             Texts.OptionsMenu_MusicVolume = "Music Volume:";
